@@ -1,0 +1,6 @@
+public enum CameraMode
+{
+	Tracking, 
+	Dolly,
+	Freehand
+}

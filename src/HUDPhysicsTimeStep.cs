@@ -1,0 +1,14 @@
+ using UnityEngine;
+ 
+ public class HUDPhysicsTimeStep : MonoBehaviour
+ {
+ 
+ 	// Update is called once per frame
+ 	void Update ()
+ 	{
+ 		string timeString = string.Format("{0:F2} FixedDeltaTime, {1:F2} DeltaTime", Time.fixedDeltaTime, (1000.0F * Time.deltaTime));
+ 		guiText.text = timeString; 
+  
+ 	}
+ 
+ }

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class HairBehaviour : MonoBehaviour
+{
+
+    Transform myTransform;
+
+    Vector3 currentRotation;
+
+    private float previousInput;
+
+    float currentDumpingSpeed;
+
+    void Awake()
+    {
+        myTransform = transform;
+        currentRotation = myTransform.localRotation.eulerAngles;
+    }
+
+    void OnEnable()
+    {
+        currentRotation.z = 0;
+        myTransform.localRotation = Quaternion.Euler(currentRotation);
+    }
+
+    void Update()
+    {
+        Vector2 input = InputController.GetJoystickInput();
+        float absoluteInput = Mathf.Abs(input.x);
+
+        if (absoluteInput >= previousInput)
+        {
+            currentRotation.z = Mathf.SmoothDamp(currentRotation.z, (absoluteInput) * -35, ref currentDumpingSpeed, 0.5f);
+            previousInput = absoluteInput;
+        }
+        else
+        {
+            currentRotation.z = Mathf.SmoothDamp(currentRotation.z, 0, ref currentDumpingSpeed, 1);
+        }
+        myTransform.localRotation = Quaternion.Euler(currentRotation);
+    }
+}

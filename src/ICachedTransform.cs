@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ICachedTransform
+{
+	Transform CachedTransform{ get; }
+}

@@ -1,0 +1,8 @@
+public enum MenuButton
+{
+	New,
+	Resume,
+	Select,
+	Options,
+	Exit
+}

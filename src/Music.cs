@@ -1,0 +1,13 @@
+public enum Music
+{
+	None,
+	Menu,
+	Gameplay,
+	GasAmbient,
+	GasStress,
+	Motorcycle,
+	Umbrella,
+	Climax,
+	FinalePartA,
+	FinalePartB
+}

@@ -1,0 +1,10 @@
+public enum OptionsMenuButton
+{
+	Return, 
+	Sound, 
+	Music, 
+	Controller, 
+	Exit,
+	Ambient,
+	Character
+}

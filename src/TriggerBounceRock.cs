@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TriggerBounceRock : MonoBehaviour
+{
+    public void OnTriggerEnter2D(Collider2D objectInRange)
+    {
+        if (objectInRange.CompareTag("Projectile"))
+        {
+            // Reset velocity (especially after the first bounce when the prefab
+            // already has some initial velocity defined)
+            Rigidbody2D rBody = objectInRange.rigidbody2D;
+            rBody.velocity = new Vector2(0, 0);
+
+            // Add a motor to roll from left to right
+            var pBody = objectInRange.gameObject.AddComponent<RollingMotorBehaviour>();
+            pBody.Torque = -1.5f;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TriggerDestroyObject : MonoBehaviour
+{
+    public GameObject TargetObject;
+
+    public float DelayInSeconds;
+
+    void OnTriggerEnter2D(Collider2D objectInRange)
+    {
+        if (objectInRange.gameObject.tag == "Player")
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// When the player hits this trigger, the umbrella ride sequence is over and
+/// the camera follow the player again.
+/// </summary>
+public class TriggerEndUmbrellaRide : MonoBehaviour
+{
+    void OnTriggerEnter2D(Collider2D objectInRange)
+    {
+        GameObject go = objectInRange.gameObject;
+        if (go.CompareTag("StuntDouble"))
+        {
+            LevelManager.Instance.EndUmbrellaRide();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Switches music when the player walks by.
+/// </summary>
+public class TriggerPlayMusic : MonoBehaviour
+{
+    public Music Music;
+
+    void OnTriggerEnter2D(Collider2D objectInRange)
+    {
+        GameObject go = objectInRange.gameObject;
+        if (go.CompareTag("Player"))
+        {
+            LevelManager.Instance.SoundSystem.PlayMusic(this.Music);
+        }
+    }
+}
