@@ -28,6 +28,9 @@ public class SteamApi : IDisposable
     [DllImport(Library)]
     private static extern void OpenStorePage(IntPtr pObject);
 
+    [DllImport(Library)]
+    private static extern void UnlockAchievement(IntPtr pObject, int achievementId);
+
     /// <summary>
     /// This handle is owned by the wrapper and is set to IntPtr.Zero once released, so a second
     /// Dispose does not free it again.
@@ -109,5 +112,10 @@ public class SteamApi : IDisposable
     public void OpenStorePage()
     {
         OpenStorePage(m_pNativeObject);
+    }
+
+    public void UnlockAchievement(int achievementId)
+    {
+        UnlockAchievement(m_pNativeObject, achievementId);
     }
 }

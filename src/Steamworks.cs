@@ -20,6 +20,11 @@ public class Steamworks : MonoBehaviour, ISteamworks {
 	}
 	
 	public void UnlockAchievement(Achievement achievementId) {
+		if (isInitialized == false)
+			return;
+		
+		Trace.Log (TracingOptions.Steam, "Unlocking achievement {0}", achievementId);
+		steam.UnlockAchievement((int)achievementId);
 	}
 	
 	public void OpenStorePage() {
