@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: legacy Animation and Mecanim Animator. Nothing is sampled or moved:
 // Animation tracks which clip plays and the one queued after it (the host ends clips), and Animator
-// stores its parameters and the state the host plays, whose normalizedTime grows with Time.time.
-// There are no state machines, transitions, layers or blending.
+// stores its parameters and the state the host plays, whose normalizedTime grows with Time.time,
+// and a transition to a next state when the host plays one. There are no state machines, layers or blending.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -140,6 +140,9 @@ namespace UnityEngine
         internal float stateStartTime;
         internal float stateLength = 1f;
         internal bool inTransition { get; set; }
+        internal int nextStateHash;
+        internal float transitionStartTime;
+        internal float transitionLength = 1f;
 
         public bool applyRootMotion { get; set; } = true;
 
@@ -180,6 +183,7 @@ namespace UnityEngine
         {
             stateHash = StringToHash(stateName);
             stateStartTime = Time.time;
+            inTransition = false;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -190,12 +194,12 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
         {
-            return default(AnimatorStateInfo);
+            return inTransition ? new AnimatorStateInfo(nextStateHash, 0) : default(AnimatorStateInfo);
         }
 
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
         {
-            return default(AnimatorTransitionInfo);
+            return new AnimatorTransitionInfo(inTransition ? (Time.time - transitionStartTime) / transitionLength : 0);
         }
 
         public bool IsInTransition(int layerIndex)

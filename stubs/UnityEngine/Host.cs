@@ -2,7 +2,7 @@
  * NOT Unity's API: the host side of the engine stand-in, used only by the start program and the
  * tests to do what the Unity player would: run frames, set input, make prefabs and placeholder
  * assets, set dataPath and the frame time, seed Random, see the level asked for and whether Quit
- * was called, build a Collision2D, play animator states, and clear the scene between tests.
+ * was called, build a Collision2D, play animator states and transitions, and clear the scene between tests.
  * src/ never calls it.
  */
 using System;
@@ -211,6 +211,15 @@ namespace UnityEngine
             Input.Reset();
             AudioListener.pause = false;
             Random.Seed(0);
+        }
+
+        /// <summary>Starts a transition from the state that plays to the named one, over length seconds, as the controller would; PlayState ends it.</summary>
+        public static void PlayTransition(Animator animator, string nextFullName, float length = 1f)
+        {
+            animator.inTransition = true;
+            animator.nextStateHash = Animator.StringToHash(nextFullName);
+            animator.transitionStartTime = Time.time;
+            animator.transitionLength = length;
         }
     }
 }

@@ -1,11 +1,14 @@
 // Test support: the gameplay scene, built in code as the level scene and its prefabs would hold it.
 // - new GameScene(levels = 3) builds it with Steam paid; LevelManager.Start runs in the first Host.Frame(), so change
-//   Storage.Instance.Settings or the level prefabs (Levels[i]; add parts with Node) before that frame.
+//   Storage.Instance.Settings or the level prefabs (Levels[i]; add parts with Node/Hidden) before that frame.
 // - Level prefab "LevelN" (20 units long): Ground (box, top at y 0, layer Terrain), Checkpoint at x 1 (music Gameplay
 //   on even levels, Climax on odd), LevelEndPoint at x 20, a camera and a background breadcrumb.
+// - Player: sensors on layer Terrain, FootSensor (0, 0.1) down, HipSensor (0.1, 0.8) and HeadSensor (0.1, 1.5) right;
+//   a "Hands" child tagged Player (what touches ropes); Armature with the bones, Trail, Skirt and Hair.
 // - Fields: LevelManager, CameraMan, Fadeout, Shaker, SoundSystem, HintDialog, Rubble, InputController, Background and
 //   the prefabs; Character, Body, Animator, Ragdoll, CurrentLevel, NextLevel read LevelManager's live objects.
-// - Play("Idle") plays that "Base Layer." state on the character's animator; OptionsMenuPrefab is left unset.
+// - Play("Idle") plays that "Base Layer." state on the character. The start fades in for 5 s (a death before that
+//   reloads at once). OptionsMenuPrefab is left unset.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -141,7 +144,7 @@ public class GameScene
         return component;
     }
 
-    static GameObject Hidden(string name, GameObject parent)
+    public static GameObject Hidden(string name, GameObject parent)
     {
         GameObject go = Node(name, parent);
         go.SetActive(false);
@@ -188,8 +191,8 @@ public class GameScene
         prefab.AddComponent<SpringJoint2D>().enabled = false;
         prefab.AddComponent<SmoothRigidbodyDynamicRendering>();
         AddSensor(prefab, "FootSensor", 0, 0.1f, Direction.Down, 0.5f, 0.15f).CheckFallout = true;
-        AddSensor(prefab, "HeadSensor", 0.1f, 1.5f, Direction.Right, 0.4f, 0.2f);
-        AddSensor(prefab, "HipSensor", 0.1f, 0.8f, Direction.Right, 0.4f, 0.2f);
+        AddSensor(prefab, "HeadSensor", 0.1f, 1.5f, Direction.Right, 0.4f, 0.3f);
+        AddSensor(prefab, "HipSensor", 0.1f, 0.8f, Direction.Right, 0.4f, 0.3f);
         GameObject armature = prefab.transform.FindChild("Armature").gameObject;
         Node("Trail", armature).AddComponent<ParticleSystem>();
         Node("Hands", prefab, 0, 1.2f, "Player", PlayerLayer).AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
