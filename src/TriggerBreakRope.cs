@@ -24,7 +24,7 @@ public class TriggerBreakRope : MonoBehaviour
 
             // Meanwhile make the ball a bit less heavier
             this.TargetObject.rigidbody2D.mass = 3f;
-            LevelManager.Instance.Player.GetComponent<CharacterBehaviour>().OverrideOriginalBoxMass(10f);
+            LevelManager.Instance.ActiveTarget.GetComponent<CharacterBehaviour>().OverrideOriginalBoxMass(10f);
 
             // Disable this trigger
             this.collider2D.enabled = false;

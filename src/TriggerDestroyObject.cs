@@ -10,6 +10,7 @@ public class TriggerDestroyObject : MonoBehaviour
     {
         if (objectInRange.gameObject.tag == "Player")
         {
+            Destroy(this.TargetObject, this.DelayInSeconds);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
+        internal static readonly List<(Object obj, double at)> timedDestroy = new List<(Object, double)>();
         internal static readonly List<Exception> errors = new List<Exception>();
         internal static readonly List<string> levelsLoaded = new List<string>();
         internal static string levelRequested;
@@ -207,6 +208,11 @@ namespace UnityEngine
             }
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
+            foreach (var timed in timedDestroy.Where(d => Time.now >= d.at - 1e-6).ToArray())
+            {
+                timedDestroy.Remove(timed);
+                pendingDestroy.Add(timed.obj);
+            }
             while (pendingDestroy.Count > 0)
             {
                 Object obj = pendingDestroy[0];

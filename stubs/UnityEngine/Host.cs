@@ -201,6 +201,7 @@ namespace UnityEngine
             Engine.components.Clear();
             Engine.coroutines.Clear();
             Engine.pendingDestroy.Clear();
+            Engine.timedDestroy.Clear();
             Engine.errors.Clear();
             Engine.inFrame = false;
             Engine.levelsLoaded.Clear();

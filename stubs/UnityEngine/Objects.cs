@@ -32,6 +32,12 @@ namespace UnityEngine
             if (obj != null) Engine.pendingDestroy.Add(obj);
         }
 
+        /// <summary>Destroys the object at the end of the frame in which t seconds of scaled time have passed.</summary>
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj != null) Engine.timedDestroy.Add((obj, Time.now + t));
+        }
+
         public static void DestroyImmediate(Object obj)
         {
             if (obj != null) Engine.DestroyNow(obj);

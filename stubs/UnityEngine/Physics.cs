@@ -163,7 +163,14 @@ namespace UnityEngine
 
     public sealed class PolygonCollider2D : Collider2D
     {
-        public Vector2[] points { get; set; } = new Vector2[0];
+        private Vector2[] pointValues = new Vector2[0];
+
+        /// <summary>As in Unity, the collider hands out and takes copies of its points.</summary>
+        public Vector2[] points
+        {
+            get { return (Vector2[])pointValues.Clone(); }
+            set { pointValues = (Vector2[])value.Clone(); }
+        }
 
         internal override bool Intersect(Vector2 origin, Vector2 ray, out float fraction, out Vector2 normal)
         {
