@@ -28,7 +28,8 @@ public class ShakeBehaviour : MonoBehaviour {
 	}
 
 	public void Shake(float duration) {
-		originalPosition = transform.position;
+		if (!shaking)
+			originalPosition = transform.position;
 		this.Duration = duration;
 		shaking = true;
 	}

@@ -58,7 +58,7 @@ public class GameScene
         SoundSystem = Fill(sound.AddComponent<SoundSystem>());
         SoundSystem.allSoundChannels = new SoundChannel[0];
 
-        HintDialog = Fill(Node("HintDialog").AddComponent<HintDialog>());
+        HintDialog = Fill(root("HintDialog").AddComponent<HintDialog>());
         GameObject button = Node("HintButton", HintDialog.gameObject);
         button.AddComponent<AudioSource>();
         HintDialog.Button = Fill(button.AddComponent<HintButtonBehaviour>());
@@ -120,7 +120,7 @@ public class GameScene
     }
 
     /// <summary>Gives every unset sprite, audio source, sound effect and clip field of the component one of its own.</summary>
-    static T Fill<T>(T component) where T : Component
+    public static T Fill<T>(T component) where T : Component
     {
         foreach (FieldInfo field in typeof(T).GetFields())
         {

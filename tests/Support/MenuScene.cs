@@ -195,7 +195,7 @@ public class MenuScene
         OptionsMenuButton.Controller, OptionsMenuButton.Return, OptionsMenuButton.Exit,
     };
 
-    static GameObject OptionsPrefab()
+    public static GameObject OptionsPrefab()
     {
         GameObject controls = Host.Prefab("ControlsMenu");
         MenuButtonsController controlsController = MenuPrefab(controls);
