@@ -248,6 +248,10 @@ public class LevelManager : MonoBehaviour {
 	}
 
 	public void RideUmbrella(Transform startTransform) {
+		this.umbrella = (GameObject)Instantiate(UmbrellaPrefab, startTransform.position, Quaternion.identity);
+		this.umbrellaBehaviour = this.umbrella.GetComponent<UmbrellaBehaviour>();
+
+		this.characterBehaviour.RideUmbrella(this.umbrella.transform);
 	}
 
 	public void EndUmbrellaRide() {

@@ -120,7 +120,7 @@ public class GameScene
     }
 
     /// <summary>Gives every unset sprite, audio source, sound effect and clip field of the component one of its own.</summary>
-    static T Fill<T>(T component) where T : Component
+    public static T Fill<T>(T component) where T : Component
     {
         foreach (FieldInfo field in typeof(T).GetFields())
         {
@@ -214,6 +214,7 @@ public class GameScene
     GameObject BuildStuntDouble()
     {
         GameObject prefab = BuildAvatar("StuntDouble");
+        prefab.AddComponent<BoxCollider2D>();
         var stuntDouble = prefab.AddComponent<StuntDoubleBehaviour>();
         stuntDouble.EdgeDetectionLayerMask = Host.Mask(1 << Terrain);
         stuntDouble.Skirt = Node("Skirt", prefab);
