@@ -217,6 +217,7 @@ public class GameScene
     GameObject BuildStuntDouble()
     {
         GameObject prefab = BuildAvatar("StuntDouble");
+        prefab.AddComponent<BoxCollider2D>();
         var stuntDouble = prefab.AddComponent<StuntDoubleBehaviour>();
         stuntDouble.EdgeDetectionLayerMask = Host.Mask(1 << Terrain);
         stuntDouble.Skirt = Node("Skirt", prefab);
