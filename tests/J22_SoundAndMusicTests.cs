@@ -16,14 +16,6 @@ public class J22_SoundAndMusicTests : EngineTest
         Host.Frame();
     }
 
-    T Add<T>(string name = "Trigger", string tag = "Untagged") where T : Component
-    {
-        GameObject go = GameScene.Node(name, scene.CurrentLevel, tag: tag);
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<AudioSource>();
-        return GameScene.Fill(go.AddComponent<T>());
-    }
-
     static bool Sent(Component target, string message, GameObject other)
     {
         AudioSource source = target.GetComponent<AudioSource>();
@@ -40,7 +32,7 @@ public class J22_SoundAndMusicTests : EngineTest
         Assert.Equal(0.05f, music.volume, 2);
         Host.Run(10);
         Assert.Equal(0.5f, music.volume);
-        var trigger = Add<TriggerPlayMusic>();
+        var trigger = scene.Part<TriggerPlayMusic>();
         trigger.Music = Music.Climax;
         Sent(trigger, "OnTriggerEnter2D", scene.Character.gameObject);
         Host.Run(1);
@@ -63,8 +55,8 @@ public class J22_SoundAndMusicTests : EngineTest
         Host.Run(0.5f);
         Assert.False(aux.isPlaying);
 
-        var finale = Add<TriggerPlayFinaleMusic>();
-        Sent(finale, "OnTriggerEnter2D", Add<BoxCollider2D>("Wheel", "Box").gameObject);
+        var finale = scene.Part<TriggerPlayFinaleMusic>();
+        Sent(finale, "OnTriggerEnter2D", scene.Part<BoxCollider2D>("Wheel", "Box").gameObject);
         Assert.False(finale.collider2D.enabled);
         Host.Run(1);
         Assert.False(music.isPlaying);
@@ -93,7 +85,7 @@ public class J22_SoundAndMusicTests : EngineTest
         sound.InternalUpdate(PlayerState.Jumping, Vector3.zero);
         Assert.Same(sound.SfxWheelchair.Clip, sfx.clip);
 
-        var channel = Add<SoundChannel>();
+        var channel = scene.Part<SoundChannel>();
         channel.VolumeMin = channel.VolumeMax = channel.VolumeOnPeriodMax = 1;
         channel.VolumeSpeed = 10;
         sound.allSoundChannels = new[] { channel };
@@ -109,21 +101,21 @@ public class J22_SoundAndMusicTests : EngineTest
     [Fact]
     public void J22_Sound_triggers_play_theirs_for_their_tags_once_where_asked()
     {
-        GameObject player = scene.Character.gameObject, box = Add<BoxCollider2D>("Box", "Box").gameObject;
-        var enter = Add<TriggerPlaySound>();
-        var impact = Add<PlaySoundOnImpact>();
+        GameObject player = scene.Character.gameObject, box = scene.Part<BoxCollider2D>("Box", "Box").gameObject;
+        var enter = scene.Part<TriggerPlaySound>();
+        var impact = scene.Part<PlaySoundOnImpact>();
         impact.SoundEffect = impact.GetComponent<AudioSource>();
-        var random = Add<PlayRandomSoundOnImpact>();
+        var random = scene.Part<PlayRandomSoundOnImpact>();
         random.Source = random.GetComponent<AudioSource>();
         random.SoundEffects = new[] { enter.Sfx };
         random.IgnorePlayer = true;
-        var keyframe = Add<PlaySoundOnKeyframe>();
+        var keyframe = scene.Part<PlaySoundOnKeyframe>();
         keyframe.Source = keyframe.GetComponent<AudioSource>();
-        var randomSound = Add<PlayRandomSound>();
+        var randomSound = scene.Part<PlayRandomSound>();
         randomSound.Sounds = new[] { enter.Sfx };
-        var hinge = Add<HingeSoundEffects>();
+        var hinge = scene.Part<HingeSoundEffects>();
         hinge.MyJoint = hinge.gameObject.AddComponent<HingeJoint2D>();
-        hinge.MyJoint.connectedBody = Add<Rigidbody2D>("Door");
+        hinge.MyJoint.connectedBody = scene.Part<Rigidbody2D>("Door");
         Host.Frame();
 
         Assert.False(Sent(enter, "OnTriggerEnter2D", box));
@@ -133,7 +125,7 @@ public class J22_SoundAndMusicTests : EngineTest
         Assert.False(Sent(impact, "OnCollisionEnter2D", box));
         Assert.True(Sent(impact, "OnCollisionEnter2D", player));
         Assert.False(Sent(impact, "OnCollisionEnter2D", player));
-        Assert.False(Sent(random, "OnCollisionEnter2D", Add<BoxCollider2D>("Slope", "Slope").gameObject));
+        Assert.False(Sent(random, "OnCollisionEnter2D", scene.Part<BoxCollider2D>("Slope", "Slope").gameObject));
         Assert.False(Sent(random, "OnCollisionEnter2D", player));
         Assert.True(Sent(random, "OnCollisionEnter2D", box));
         Assert.True(Sent(keyframe, "OnKeyframeReached", null));

@@ -11,14 +11,6 @@ public class J23_AchievementTests : EngineTest
         Host.Frame();
     }
 
-    T Add<T>(string name = "Trigger", string tag = "Untagged") where T : Component
-    {
-        GameObject go = GameScene.Node(name, scene.CurrentLevel, tag: tag);
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<AudioSource>();
-        return GameScene.Fill(go.AddComponent<T>());
-    }
-
     static void Send(Component target, string message, Component other)
     {
         Host.Send(target.gameObject, message, message == "OnCollisionEnter2D" ? Host.Collision(other.gameObject) : (object)other.GetComponent<Collider2D>());
@@ -32,9 +24,9 @@ public class J23_AchievementTests : EngineTest
     [Fact]
     public void J23_TriggerUnlockAchievement_has_the_Steam_stand_in_record_its_achievement_for_its_tag()
     {
-        var trigger = Add<TriggerUnlockAchievement>();
+        var trigger = scene.Part<TriggerUnlockAchievement>();
         trigger.AchievementId = Achievement.Acid;
-        Send(trigger, "OnTriggerEnter2D", Add<BoxCollider2D>("Box", "Box"));
+        Send(trigger, "OnTriggerEnter2D", scene.Part<BoxCollider2D>("Box", "Box"));
         Assert.False(Unlocked(Achievement.Acid));
         Send(trigger, "OnTriggerEnter2D", scene.Character);
         Assert.True(Unlocked(Achievement.Acid));
@@ -43,24 +35,24 @@ public class J23_AchievementTests : EngineTest
     [Fact]
     public void J23_Shark_trash_can_taxi_wheelchair_and_the_end_unlock_theirs()
     {
-        var shark = Add<SharkBehaviour>();
-        shark.Arrow = Add<BoxCollider2D>("Arrow").transform;
+        var shark = scene.Part<SharkBehaviour>();
+        shark.Arrow = scene.Part<BoxCollider2D>("Arrow").transform;
         shark.BoxPrefab = Host.Prefab("Box");
         shark.SwimmerAnimmation = shark.SharkAnimation = shark.gameObject.AddComponent<Animation>();
         shark.BoxInvisibleBlocker = shark.gameObject;
         Send(shark, "OnCollisionEnter2D", shark.Arrow);
 
-        var sign = Add<MeltingSignBehaviour>();
-        sign.TrashCan = Add<BoxCollider2D>("TrashCan", "Box").transform;
-        sign.AcidCloud = Add<ParticleSystem>();
+        var sign = scene.Part<MeltingSignBehaviour>();
+        sign.TrashCan = scene.Part<BoxCollider2D>("TrashCan", "Box").transform;
+        sign.AcidCloud = scene.Part<ParticleSystem>();
         sign.AcidCloud.Play();
-        sign.MeltingCloud = Add<ParticleSystem>();
+        sign.MeltingCloud = scene.Part<ParticleSystem>();
         sign.Block = sign.collider2D;
         sign.Worker = shark.SharkAnimation;
         sign.CrackPlate.enabled = false;
         Send(sign, "OnTriggerEnter2D", sign.TrashCan);
 
-        var taxi = Add<TaxiDriverBehaviour>();
+        var taxi = scene.Part<TaxiDriverBehaviour>();
         taxi.TargetAnimation = taxi.gameObject.AddComponent<Animation>();
         Host.Clip(taxi.TargetAnimation, "Driver");
         for (int i = 0; i < 6; i++) Send(taxi, "OnTriggerEnter2D", scene.Character);
@@ -72,12 +64,12 @@ public class J23_AchievementTests : EngineTest
         Host.Run(1.5f);
         Assert.True(Unlocked(Achievement.TrashCan));
 
-        var wheelchair = Add<TriggerWheelChairAnimation>();
-        var wheel = Add<Rigidbody2D>("Wheel", "Box");
+        var wheelchair = scene.Part<TriggerWheelChairAnimation>();
+        var wheel = scene.Part<Rigidbody2D>("Wheel", "Box");
         wheelchair.WheelRigidbody = wheel;
         wheelchair.ManSeatingOnChair = taxi.TargetAnimation;
         Send(wheelchair, "OnTriggerEnter2D", wheel);
-        Send(Add<OrdealTheEnd>(), "OnTriggerEnter2D", Add<BoxCollider2D>("WheelChair", "Box"));
+        Send(scene.Part<OrdealTheEnd>(), "OnTriggerEnter2D", scene.Part<BoxCollider2D>("WheelChair", "Box"));
 
         Assert.True(Unlocked(Achievement.Shark) && Unlocked(Achievement.WheelChair) && Unlocked(Achievement.TheEnd));
     }
@@ -93,7 +85,7 @@ public class J23_AchievementTests : EngineTest
         var motorcycle = GameScene.Fill(body.AddComponent<MotorcycleBehaviour>());
         motorcycle.LeftTire = motorcycle.RightTire = GameScene.Node("Tire", bike).AddComponent<HingeJoint2D>();
         scene.LevelManager.MotorcyclePrefab = bike;
-        var starter = Add<MotorcycleStarterBehaviour>();
+        var starter = scene.Part<MotorcycleStarterBehaviour>();
         starter.LeftTire = starter.RightTire = starter.transform;
         starter.Trigger = starter.gameObject.AddComponent<CircleCollider2D>();
         Send(starter, "OnTriggerStay2D", scene.Character);
@@ -101,7 +93,7 @@ public class J23_AchievementTests : EngineTest
         Host.Frame();
 
         Assert.False(Unlocked(Achievement.MotorcycleAccident));
-        Send(Add<BumperBehaviour>(), "OnTriggerEnter2D", Object.FindObjectOfType<MotorcycleBehaviour>());
+        Send(scene.Part<BumperBehaviour>(), "OnTriggerEnter2D", Object.FindObjectOfType<MotorcycleBehaviour>());
         Assert.True(Unlocked(Achievement.MotorcycleAccident));
     }
 

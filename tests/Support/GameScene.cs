@@ -122,6 +122,15 @@ public class GameScene
         return (T)typeof(LevelManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelManager);
     }
 
+    /// <summary>A part of the current level with a box collider, an audio source and script T, its sounds filled.</summary>
+    public T Part<T>(string name = "Trigger", string tag = "Untagged") where T : Component
+    {
+        GameObject go = Node(name, CurrentLevel, tag: tag);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<AudioSource>();
+        return Fill(go.AddComponent<T>());
+    }
+
     /// <summary>Gives every unset sprite, audio source, sound effect and clip field of the component one of its own.</summary>
     public static T Fill<T>(T component) where T : Component
     {
