@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: legacy Animation and Mecanim Animator. Nothing is sampled or moved:
-// Animation tracks which clip plays and the one queued after it (the host ends clips), and Animator
+// Animation tracks which clip plays (a queued clip plays only when none does; clips never end), and Animator
 // stores its parameters and the state the host plays, whose normalizedTime grows with Time.time,
 // and a transition to a next state when the host plays one. There are no state machines, layers or blending.
 using System;
@@ -27,7 +27,6 @@ namespace UnityEngine
         internal AnimationClip[] clips = new AnimationClip[0];
         internal Dictionary<string, AnimationState> states;
         internal string playing;
-        internal string queued;
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
@@ -52,13 +51,6 @@ namespace UnityEngine
             if (clip == null) clip = animationClip;
         }
 
-        // The clip that plays has ended: the queued one, if any, starts.
-        internal void EndCurrentClip()
-        {
-            playing = queued;
-            queued = null;
-        }
-
         private AnimationClip FindClip(string name)
         {
             foreach (AnimationClip animationClip in clips)
@@ -70,7 +62,6 @@ namespace UnityEngine
         {
             if (clip == null) return false;
             playing = clip.name;
-            queued = null;
             return true;
         }
 
@@ -78,7 +69,6 @@ namespace UnityEngine
         {
             if (FindClip(animation) == null) return false;
             playing = animation;
-            queued = null;
             return true;
         }
 
@@ -92,14 +82,12 @@ namespace UnityEngine
             AnimationState state = this[animation];
             if (state == null) return null;
             if (playing == null) playing = animation;
-            else queued = animation;
             return state;
         }
 
         public void Stop()
         {
             playing = null;
-            queued = null;
         }
     }
 

@@ -171,19 +171,9 @@ namespace UnityEngine
             Engine.Send(target, message, value, true, false);
         }
 
-        public static void CircleRadius(CircleCollider2D collider, float radius)
-        {
-            collider.radius = radius;
-        }
-
         public static LayerMask Mask(int value)
         {
             return new LayerMask(value);
-        }
-
-        public static void DefineLayer(string name, int index)
-        {
-            LayerMask.DefineLayer(name, index);
         }
 
         public static void Seed(int seed)

@@ -283,8 +283,6 @@ namespace UnityEngine
             ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5,
         };
 
-        internal static void DefineLayer(string name, int index) => layers[name] = index;
-
         public static int NameToLayer(string layerName) => layers.TryGetValue(layerName, out int index) ? index : -1;
 
         public static implicit operator int(LayerMask mask) => mask.value;

@@ -29,11 +29,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
         public static bool showCursor { get; set; } = true;
-
-        internal static void SetSize(int width, int height) { Screen.width = width; Screen.height = height; }
     }
 
     public static class AudioListener
