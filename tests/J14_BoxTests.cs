@@ -3,24 +3,11 @@ using Xunit;
 
 public class J14_BoxTests : EngineTest
 {
-    static Rigidbody2D Box(GameScene scene)
-    {
-        GameObject box = GameScene.Node("Box", scene.Levels[0], 1.45f, 0.5f, "Box", GameScene.Terrain);
-        box.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 1);
-        box.AddComponent<Rigidbody2D>().mass = 10;
-        var draggable = box.AddComponent<DraggableBehaviour>();
-        draggable.AnchorPoint = new Vector2(-0.3f, 0);
-        draggable.SpringLength = 0.5f;
-        Host.Frame();
-        scene.Play("Idle");
-        return scene.CurrentLevel.transform.FindChild("Box").rigidbody2D;
-    }
-
     [Fact]
     public void J14_Holding_a_box_takes_it_on_the_spring_at_its_dragging_mass_and_letting_go_restores_it()
     {
         var scene = new GameScene();
-        Rigidbody2D box = Box(scene);
+        Rigidbody2D box = scene.StartBesideBox();
         var joint = scene.Character.GetComponent<SpringJoint2D>();
 
         Host.Button("Hold", true);
@@ -42,7 +29,7 @@ public class J14_BoxTests : EngineTest
     public void J14_Pulling_a_box_is_slower_and_does_not_turn_the_character()
     {
         var scene = new GameScene();
-        Box(scene);
+        scene.StartBesideBox();
         Host.Button("Hold", true);
         Host.Frames(2);
 
@@ -63,7 +50,7 @@ public class J14_BoxTests : EngineTest
         mass.StationaryMass = 10;
         mass.KinematicMass = 1;
         crate.AddComponent<BreakOnRelease>();
-        Box(scene);
+        scene.StartBesideBox();
         Rigidbody2D body = scene.CurrentLevel.transform.FindChild("Crate").rigidbody2D;
         Host.Frame();
         Assert.Equal(10f, body.mass);

@@ -40,16 +40,13 @@ public class J29_PhysicsZoneTests : LevelPieceTest
     [Fact]
     public void J29_Zones_and_triggers_reach_the_live_character()
     {
-        CharacterBehaviour character = Character(Manager());
-        var flat = Trigger<FlatZone>();
-        Touch(flat, character);
+        var scene = new GameScene();
+        Rigidbody2D held = scene.StartBesideBox();
+        held.mass = 4;
+        CharacterBehaviour character = scene.Character;
+        Touch(Trigger<FlatZone>(), character);
         Assert.True(Get<bool>(character, "isInFlatZone"));
         Rigidbody2D ball = Body("Untagged"), box = Body("Box");
-        var rope = ball.gameObject.AddComponent<DistanceJoint2D>();
-        rope.connectedBody = box;
-        var breaker = Trigger<TriggerBreakRope>(t => t.TargetObject = ball.transform);
-        Touch(breaker, box);
-        Assert.Equal((null, false, 3f, 10f, false), (rope.connectedBody, rope.enabled, ball.mass, Get<float>(character, "orignalBoxMass"), breaker.collider2D.enabled));
         box.velocity = new Vector2(1, 1);
         Touch(Trigger<AntiGravityBehaviour>(), box);
         Assert.Equal((Vector2.zero, 1f), (box.velocity, box.mass));
@@ -57,9 +54,17 @@ public class J29_PhysicsZoneTests : LevelPieceTest
         Assert.Null(box.GetComponent<DynamicMassBehaviour>());
         Host.Run(0.04f);
         Assert.Equal(10f, box.mass); // stationary while the character holds nothing
-        Set(character, "isHoldingBox", true);
-        Host.Frame();
+        Host.Button("Hold", true);
+        Host.Frames(2);
         Assert.Equal(1f, box.mass);
+        var rope = ball.gameObject.AddComponent<DistanceJoint2D>();
+        rope.connectedBody = box;
+        var breaker = Trigger<TriggerBreakRope>(t => t.TargetObject = ball.transform);
+        Touch(breaker, box);
+        Assert.Equal((null, false, 3f, false), (rope.connectedBody, rope.enabled, ball.mass, breaker.collider2D.enabled));
+        Host.Button("Hold", false);
+        Host.Frames(2);
+        Assert.Equal(10f, held.mass); // the mass the breaker set for the held box, not the 4 it had when taken
     }
 
     [Fact]
@@ -86,7 +91,7 @@ public class J29_PhysicsZoneTests : LevelPieceTest
         Host.Send(rock.gameObject, "OnCollisionEnter2D", Host.Collision(Body("Umbrella").gameObject));
         Assert.Equal(-3f, Roll());
 
-        Manager();
+        Started();
         Rigidbody2D stone = Body("Untagged");
         stone.isKinematic = true;
         var toggle = Trigger<RollingStoneToggleBehaviour>(t => t.RollingStone = stone.gameObject.AddComponent<RollingStoneBehaviour>());

@@ -6,10 +6,9 @@ public class J30_PuzzleTests : LevelPieceTest
     [Fact]
     public void J30_Solid_box_cracks_after_five_knocks_and_breaks_after_five_drops()
     {
-        LevelManager manager = Manager();
-        var stunt = new GameObject("StuntDouble");
-        Set(manager, "stuntDouble", stunt.AddComponent<StuntDoubleBehaviour>());
-        manager.SoundSystem.SfxCrack = Sound("Break");
+        LevelManager manager = Started().LevelManager;
+        GameObject stunt = manager.StuntDouble.gameObject;
+        stunt.SetActive(true); // as while it climbs: the box waits for the character to be back
         GameObject half = Host.Prefab("Half");
         var broken = half.AddComponent<BrokenBoxBehaviour>();
         (broken.Source, broken.SfxBreaking) = (half.AddComponent<AudioSource>(), Sound("Halves"));
@@ -32,7 +31,7 @@ public class J30_PuzzleTests : LevelPieceTest
         Touch(crack, acid);
         Assert.False(box.gameObject.activeSelf);
         AudioSource right = stack.transform.Find("RightBox").GetComponent<AudioSource>();
-        Assert.Equal("Break", manager.SoundSystem.GetComponent<AudioSource>().clip.name);
+        Assert.Equal("SfxCrack", manager.SoundSystem.GetComponent<AudioSource>().clip.name);
         Host.Frame();
         Assert.Equal((true, "Halves"), (right.isPlaying, right.clip.name));
     }
@@ -40,9 +39,7 @@ public class J30_PuzzleTests : LevelPieceTest
     [Fact]
     public void J30_Melting_sign_melts_after_3_5_s_of_trash_can_under_acid()
     {
-        LevelManager manager = Manager();
-        SteamPaid();
-        manager.Rubble = new GameObject("Rubble").AddComponent<Rubble>();
+        Started();
         Host.Seed(1); // the rubble, shown one time in ten, stays hidden
         Rigidbody2D can = Body("Box", "TrashCan");
         SpriteRenderer Hidden() { var crack = new GameObject("Crack").AddComponent<SpriteRenderer>(); crack.enabled = false; return crack; }
@@ -71,8 +68,7 @@ public class J30_PuzzleTests : LevelPieceTest
     [Fact]
     public void J30_Shark_takes_the_arrow_drops_a_box_and_unlocks_the_achievement()
     {
-        Manager();
-        SteamPaid();
+        Started();
         var pool = new GameObject("Pool");
         GameObject arrow = Child(pool.transform, "Arrow"), blocker = new GameObject("Blocker"), bite = new GameObject("Shark");
         blocker.SetActive(false);
@@ -97,7 +93,7 @@ public class J30_PuzzleTests : LevelPieceTest
     [Fact]
     public void J30_Taxi_driver_plays_on_the_sixth_jump_and_stops_after_two_plays()
     {
-        SteamPaid();
+        Started();
         var taxi = Trigger<TaxiDriverBehaviour>(t => t.TargetAnimation = t.gameObject.AddComponent<Animation>());
         Host.Clip(taxi.TargetAnimation, "Honk", 1.5f);
         Rigidbody2D player = Body("Player");
@@ -112,7 +108,7 @@ public class J30_PuzzleTests : LevelPieceTest
     [Fact]
     public void J30_Restroom_and_falling_sign_events_sound_shake_and_pause()
     {
-        Manager();
+        Started();
         var restroom = new GameObject("Restroom");
         Animation animation = restroom.AddComponent<Animation>();
         Host.Clip(animation, "Climb");

@@ -7,7 +7,7 @@ public class J31_LevelTriggerTests : LevelPieceTest
     [Fact]
     public void J31_Triggers_act_on_the_player_and_stop_or_destroy_after_a_delay()
     {
-        Manager();
+        Started();
         GameObject door = new GameObject("Door"), wall = new GameObject("Wall"), crate = new GameObject("Crate");
         door.SetActive(false);
         var sign = new GameObject("Sign").AddComponent<Animation>();
@@ -35,7 +35,7 @@ public class J31_LevelTriggerTests : LevelPieceTest
     [Fact]
     public void J31_Triggers_ignore_other_tags_but_the_camera_shake_takes_any()
     {
-        Manager();
+        Started();
         var crate = new GameObject("Crate");
         Rigidbody2D stone = Body("Untagged");
         // Their targets are unset: a trigger that acted would throw.

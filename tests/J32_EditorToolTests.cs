@@ -59,7 +59,8 @@ public class J32_EditorToolTests : LevelPieceTest
             Child(level.transform, "LevelEndPoint").transform.localPosition = new Vector3(x, y, 0);
             return level;
         }
-        LevelManager manager = Manager();
+        // In edit mode, where the editor calls them, the level manager is not started.
+        var manager = GameScene.Node("LevelManager").AddComponent<LevelManager>();
         manager.Levels = new[] { Level("Street", 10, 0), Level("Park", 6, 2), Level("Dock", 4, 0) };
         manager.StageAll();
         GameObject[] staged = Get<List<GameObject>>(manager, "stagingLevels").ToArray();

@@ -8,11 +8,7 @@ public class J33_DebugHelperTests : LevelPieceTest
     [Fact]
     public void J33_Dummy_moves_by_stick_and_jump_and_H_makes_it_the_target()
     {
-        LevelManager manager = Manager();
-        SteamPaid();
-        var input = new GameObject("InputController").AddComponent<InputController>();
-        Child(input, "Joystick").AddComponent<TouchInputBehaviour>();
-        Child(input, "JumpButton").AddComponent<TouchButtonBehaviour>();
+        LevelManager manager = Started().LevelManager;
         Rigidbody2D dummy = Body("Player");
         dummy.gameObject.AddComponent<DummyCharacterController>();
         Host.Axis("Horizontal", 1);

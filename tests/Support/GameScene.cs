@@ -7,6 +7,7 @@
 //   a "Hands" child tagged Player (what touches ropes); Armature with the bones, Trail, Skirt and Hair.
 // - Fields: LevelManager, CameraMan, Fadeout, Shaker, SoundSystem, HintDialog, Rubble, InputController, Background and
 //   the prefabs; Character, Body, Animator, Ragdoll, CurrentLevel, NextLevel read LevelManager's live objects.
+// - StartBesideBox() starts the scene with a draggable box at the character's hip.
 // - Play("Idle") plays that "Base Layer." state on the character. The start fades in for 5 s (a death before that
 //   reloads at once). OptionsMenuPrefab is left unset.
 using System;
@@ -120,6 +121,21 @@ public class GameScene
     T Field<T>(string name)
     {
         return (T)typeof(LevelManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelManager);
+    }
+
+    /// <summary>Adds a draggable box (mass 10) beside the checkpoint of level 0, runs the first frame and plays Idle: the live box is
+    /// where the hip sensor finds it, to take with the Hold input.</summary>
+    public Rigidbody2D StartBesideBox()
+    {
+        GameObject box = Node("Box", Levels[0], 1.45f, 0.5f, "Box", Terrain);
+        box.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 1);
+        box.AddComponent<Rigidbody2D>().mass = 10;
+        var draggable = box.AddComponent<DraggableBehaviour>();
+        draggable.AnchorPoint = new Vector2(-0.3f, 0);
+        draggable.SpringLength = 0.5f;
+        Host.Frame();
+        Play("Idle");
+        return CurrentLevel.transform.FindChild("Box").rigidbody2D;
     }
 
     /// <summary>A part of the current level with a box collider, an audio source and script T, its sounds filled.</summary>

@@ -27,10 +27,10 @@ public static class Hazards
         return go.AddComponent<BoxCollider2D>();
     }
 
-    // The trigger message (OnTriggerEnter2D unless told) the engine sends when other touches the zone.
+    // The trigger message (OnTriggerEnter2D unless told) the engine sends when other touches the zone, while its collider is enabled.
     public static void Enter(Component zone, Component other, string message = "OnTriggerEnter2D")
     {
-        Host.Send(zone.gameObject, message, other.GetComponent<Collider2D>());
+        if (zone.collider2D.enabled) Host.Send(zone.gameObject, message, other.GetComponent<Collider2D>());
     }
 
     public static void Collide(Component body, GameObject other, float contactY = 0)

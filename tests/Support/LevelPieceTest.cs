@@ -38,52 +38,21 @@ public abstract class LevelPieceTest : EngineTest
         if (trigger.collider2D.enabled) Host.Send(trigger.gameObject, message, other.collider2D);
     }
 
-    static FieldInfo Field(object target, string name) => target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-
-    protected static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
-
-    protected static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
+    /// <summary>Reads a private field, to observe a result that no public member shows.</summary>
+    protected static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 
     protected static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f, expected + " != " + actual);
 
-    /// <summary>LevelManager.Instance with the camera's shaker and a sound system, disabled: Start would build a level.</summary>
-    protected static LevelManager Manager()
+    /// <summary>The gameplay scene after its first frame, where LevelManager.Start joined the level manager, the character,
+    /// the stunt double and the camera's shaker.</summary>
+    protected static GameScene Started()
     {
-        var camera = new GameObject("Camera") { tag = "MainCamera" };
-        camera.AddComponent<Camera>();
-        var manager = new GameObject("LevelManager").AddComponent<LevelManager>();
-        manager.enabled = false;
-        Set(manager, "shaker", camera.AddComponent<ShakeBehaviour>());
-        var sound = new GameObject("SoundSystem");
-        sound.AddComponent<AudioSource>();
-        manager.SoundSystem = sound.AddComponent<SoundSystem>();
-        manager.SoundSystem.enabled = false;
-        return manager;
-    }
-
-    /// <summary>The character as Reload leaves it: awake (it looks for its sensors and trail), not run.</summary>
-    protected static CharacterBehaviour Character(LevelManager manager)
-    {
-        Rigidbody2D body = Body("Player");
-        body.gameObject.SetActive(false);
-        foreach (string sensor in "FootSensor HeadSensor HipSensor".Split()) Child(body, sensor).AddComponent<Sensor>();
-        Child(Child(body, "Armature").transform, "Trail").AddComponent<ParticleSystem>();
-        var character = body.gameObject.AddComponent<CharacterBehaviour>();
-        character.enabled = false;
-        body.gameObject.SetActive(true);
-        Set(manager, "characterBehaviour", character);
-        Set(manager, "defaultGameObject", body.gameObject);
-        Set(manager, "defaultTransform", body.transform);
-        return character;
+        var scene = new GameScene();
+        Host.Frame();
+        return scene;
     }
 
     protected static ShakeBehaviour Shaker => Camera.main.GetComponent<ShakeBehaviour>();
 
     protected static SoundEffect Sound(string clip) => new SoundEffect { Clip = Host.Asset<AudioClip>(clip) };
-
-    protected static void SteamPaid()
-    {
-        SteamBridge.SteamBridgeSetPaid(true);
-        new GameObject("Steamworks").AddComponent<Steamworks>();
-    }
 }
