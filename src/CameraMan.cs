@@ -29,7 +29,7 @@ public class CameraMan : MonoBehaviour
 
     private CameraTrail trail = new CameraTrail();
     private Vector3 previousPosition = Vector3.zero;
-    private CameraSettings currentCameraSettings = CameraSettings.Default;
+    private CameraSettings currentCameraSettings = new CameraSettings();
 
     private void Awake()
     {

@@ -326,7 +326,11 @@ public class CharacterBehaviour : MonoBehaviour
                 // Ground
 
                 if (stateFrozenAtTheBeginningOfThisLoop == PlayerState.Sliding && !this.isFacingRight) {
-                    this.FlipAvatar(true);
+                    this.headSensor.FlipDirection();
+                    this.hipSensor.FlipDirection();
+                    this.isFacingRight = true;
+
+                    this.FlipAvatar(this.isFacingRight);
                 }
 
                 this.HandleMovementAndJump();

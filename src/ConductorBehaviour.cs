@@ -16,9 +16,9 @@ public class ConductorBehaviour : MonoBehaviour
 	void Start()
 	{
 		originalPosition = transform.localPosition;
-		// Turns the inspector offset into an absolute local position by subtracting it from the
-		// start position. The toggle in Update uses this absolute value.
-		AlternatePosition = transform.localPosition - AlternatePosition;
+		// Turns the inspector offset into an absolute local position by adding it to the start
+		// position, where the gizmo shows it. The toggle in Update uses this absolute value.
+		AlternatePosition = transform.localPosition + AlternatePosition;
 	}
 
 	// Update is called once per frame
@@ -34,7 +34,6 @@ public class ConductorBehaviour : MonoBehaviour
 			else
 			{
 				var position = transform.localPosition + Random.insideUnitSphere * 0.01f;
-				position.x *= -1f;
 				position.z = 0f;
 				transform.localPosition = position;
 			}

@@ -2,9 +2,9 @@
  * Builds a sign's border and fill from tile prefabs centred on the local origin, with the size
  * given in tiles, then reshapes its polygon collider and moves its two ledges to match. Reset
  * picks the thick or thin tile set, along with the matching default collider points and ledge
- * positions. It lays out the edge rows and columns, the inner grid and the four corners, then
- * offsets each collider point and ledge. Generate only calls Reset, which Unity also calls when
- * the component is reset in the editor.
+ * positions. It removes the tiles of an earlier call, lays out the edge rows and columns, the
+ * inner grid and the four corners, then offsets each collider point and ledge. Generate only
+ * calls Reset, which Unity also calls when the component is reset in the editor.
  */
 using UnityEngine;
 
@@ -77,6 +77,15 @@ public class ConfigurableTileSign : MonoBehaviour
 	{
 		float width = Size.x;
 		float height = Size.y;
+
+		// Tiles are clones of the prefabs; those of an earlier call go before the new set is built.
+		for (int i = transform.childCount - 1; i >= 0; i--)
+		{
+			if (transform.GetChild(i).name.EndsWith("(Clone)"))
+			{
+				DestroyImmediate(transform.GetChild(i).gameObject);
+			}
+		}
 
 		GameObject[] tiles = ThickTiles;
 

@@ -63,6 +63,10 @@ public class FaderBehaviour : MonoBehaviour
 			pauseModeDeltaTime = currentTimeSinceStartup - previousTimeSinceStartup;
 			previousTimeSinceStartup = currentTimeSinceStartup;
 		}
+		else
+		{
+			previousTimeSinceStartup = Time.realtimeSinceStartup;
+		}
 
 		if (fadingOut) 
 		{

@@ -36,6 +36,7 @@ public class HairBehaviour : MonoBehaviour
         else
         {
             currentRotation.z = Mathf.SmoothDamp(currentRotation.z, 0, ref currentDumpingSpeed, 1);
+            previousInput = absoluteInput;
         }
         myTransform.localRotation = Quaternion.Euler(currentRotation);
     }

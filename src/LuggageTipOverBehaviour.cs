@@ -29,7 +29,7 @@ public class LuggageTipOverBehaviour : MonoBehaviour {
 			if (this.currentUpDirection.x > 0.9f && this.currentUpDirection.x < 1.1f) {
 				this.currentAngularVelocity = this.AngularVelocity;
 			} else if (this.currentUpDirection.x < -0.9f && this.currentUpDirection.x > -1.1f) {
-				this.currentAngularVelocity = this.AngularVelocity;
+				this.currentAngularVelocity = -this.AngularVelocity;
 			}
 		} 
 		

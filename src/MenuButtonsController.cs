@@ -95,7 +95,7 @@ public class MenuButtonsController : MonoBehaviour
 
 			if (time - inputDebounce > inputSpeed)
 			{
-				inputDebounce = time + inputSpeed;
+				inputDebounce = time;
 
 				if (joystickInput.y > 0.95f) // up
 					up = true;

@@ -22,15 +22,15 @@ public class PlayRandomSoundOnImpact : MonoBehaviour
             return;
         }
 
+        if (WaitUntilTrackFinishes && Source.isPlaying) {
+            return;
+        }
+
         if (PlayOnce) {
             if (alreadyPlayed) {
                 return;
             }
             alreadyPlayed = true;
-        }
-
-        if (WaitUntilTrackFinishes && Source.isPlaying) {
-            return;
         }
 
         LevelManager.Instance.SoundSystem.PlayFromCustomSource(Source, SoundEffects[Random.Range(0, SoundEffects.Length)]);

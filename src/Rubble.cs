@@ -98,6 +98,7 @@ public class Rubble : MonoBehaviour
             rubble.rigidbody2D.isKinematic = true;
             rubble.rigidbody2D.velocity = Vector3.zero;
             rubble.localPosition = Vector3.zero;
+            rubble.GetComponent<SpriteRenderer>().enabled = false;
 
             rubble.gameObject.SetActive(false);
         }

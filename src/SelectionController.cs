@@ -160,7 +160,7 @@ public class SelectionController : MonoBehaviour
 			
 			if (time - inputDebounce > inputSpeed)
 			{
-				inputDebounce = time + inputSpeed;
+				inputDebounce = time;
 				
 				if (joystickInput.x > 0.95f) // right
 					right = true;

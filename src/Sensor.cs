@@ -106,7 +106,7 @@ public class Sensor : MonoBehaviour
                 }
             }
             IsDetectingFallout = newIsDetectingFallout;
-            CurrentDistance = currentMinimum - CollisionThreshold;
+            CurrentDistance = Info.HasValue ? currentMinimum - CollisionThreshold : (float?)null;
         }
     }
 

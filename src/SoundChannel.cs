@@ -57,7 +57,7 @@ public class SoundChannel : MonoBehaviour {
 				{
 					wasMuted = true;
 					currentPeriod = 0;
-					targetPeriod = Random.Range(VolumeOnPeriodMin, VolumeOnPeriodMax);						
+					targetPeriod = Random.Range(MutePeriodMin, MutePeriodMax);						
 					targetVolume = 0;
 				}
 			}

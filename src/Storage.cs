@@ -39,7 +39,7 @@ public class Storage : MonoBehaviour
     private void Awake()
     {
         // Resolve duplicates
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             Destroy(this.gameObject);
             return;
@@ -63,7 +63,7 @@ public class Storage : MonoBehaviour
     {
         Trace.Log(TracingOptions.Steam, "Saving settings.");
 
-        using (FileStream stream = File.Open(fullFileName, FileMode.OpenOrCreate))
+        using (FileStream stream = File.Open(fullFileName, FileMode.Create))
         {
             this.binaryFormatter.Serialize(stream, this.Settings);
         }

@@ -23,7 +23,7 @@ public class TorqueController : MonoBehaviour
 
     public void FixedUpdate()
     {
-        float currentAngle = myTransform.rotation.z;
+        float currentAngle = Mathf.DeltaAngle(0, myTransform.rotation.eulerAngles.z);
 
         this.myMotor.maxMotorTorque = this.Torque;
         if (currentAngle < this.TargetAngle)

@@ -29,7 +29,7 @@ public class TouchButtonBehaviour : MonoBehaviour
                 var position = touch.position;
                 if (this.TouchArea.Contains(position))
                 {
-                    this.HasButtonBeenPressed = touch.phase == TouchPhase.Began;
+                    this.HasButtonBeenPressed |= touch.phase == TouchPhase.Began;
                     this.IsButtonStillPressed = true;
                 }
             }

@@ -132,6 +132,9 @@ public class J13_RunAndJumpTests : EngineTest
 
         Assert.InRange(Angle(scene.Character.Hair.transform), -35f, -25f);
         Assert.InRange(Angle(scene.Character.Skirt.transform), -12f, -5f);
+        Host.Axis("Horizontal", 0.5f);
+        Host.Run(3);
+        Assert.InRange(Angle(scene.Character.Hair.transform), -19f, -16f);
         Transform armature = scene.Character.transform.FindChild("Armature");
         Assert.InRange(armature.position.x - scene.Character.transform.position.x, -0.1f, -0.01f);
         Assert.InRange(armature.position.y, -0.04f, 0f);

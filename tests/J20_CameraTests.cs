@@ -24,6 +24,7 @@ public class J20_CameraTests : EngineTest
         Host.Run(1);
         Assert.Equal(7.3f, camera.transform.position.x, 2);
         Assert.Equal(2f, camera.transform.position.y, 2);
+        Assert.Equal(0f, CameraSettings.Default.LookAheadOffset);
 
         target.position = new Vector3(5, 10, 0);
         Host.Run(5);

@@ -93,6 +93,12 @@ public class J22_SoundAndMusicTests : EngineTest
         Host.Run(1);
         Assert.True(ambient.isPlaying);
         Assert.InRange(ambient.volume, 0.45f, 0.5f);
+        channel.ChanceToMute = 1;
+        channel.MutePeriodMin = channel.MutePeriodMax = 5;
+        Assert.True(Host.RunUntil(() => channel.targetVolume == 0, 100));
+        channel.ChanceToMute = 0;
+        Host.Run(2);
+        Assert.Equal(0f, channel.targetVolume);
         sound.UpdateAmbientVolume(0);
         Host.Frame();
         Assert.False(ambient.isPlaying);

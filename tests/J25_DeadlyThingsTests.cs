@@ -148,7 +148,7 @@ public class J25_DeadlyThingsTests : EngineTest
         {
             e.gameObject.AddComponent<LineRenderer>();
             e.ConductorParent = e.transform;
-            GameScene.Node("A", e.gameObject).AddComponent<ConductorBehaviour>().gameObject.SetActive(false);
+            GameScene.Node("A", e.gameObject, 1).AddComponent<ConductorBehaviour>().gameObject.SetActive(false);
             e.Sparks = e.gameObject.AddComponent<ParticleSystem>();
         });
         var rope = Script<Rope>();
@@ -159,5 +159,9 @@ public class J25_DeadlyThingsTests : EngineTest
         Assert.False(arc.IsConducting || arc.GetComponent<LineRenderer>().enabled || rope.IsCharged || !power.SoundEffect.mute);
         Host.Run(3);
         Assert.True(arc.IsConducting && rope.IsCharged);
+        Transform point = arc.transform.GetChild(0);
+        float x = point.localPosition.x;
+        Assert.True(Host.RunUntil(() => point.localPosition.x != x, 1000));
+        Assert.InRange(point.localPosition.x - x, -0.01f, 0.01f);
     }
 }

@@ -68,6 +68,10 @@ public class J28_WheelChairFinaleTests : EngineTest
         Assert.Equal(10, hinge.motor.maxMotorTorque);
         Assert.Equal(-1, hinge.motor.motorSpeed);
         Assert.False(chair.ChairRigidbody.isKinematic);
+        chair.CarTorque.transform.rotation = Quaternion.Euler(0, 0, -30);
+        chair.CarTorque.TargetAngle = -20;
+        Host.Frames(2);
+        Assert.Equal(1, hinge.motor.motorSpeed);
     }
 
     [Fact]

@@ -175,7 +175,7 @@ public class J29_PhysicsZoneTests : LevelPieceTest
             return new string("ABCDEFGH".Where(c => ledge[c].activeSelf).ToArray());
         }
         Assert.Equal("", Rest(0, -1));
-        Assert.Equal(("CD", 0.43f, 5f), (Rest(90), drag.SpringLength, luggage.angularVelocity));
+        Assert.Equal(("CD", 0.43f, -5f), (Rest(90), drag.SpringLength, luggage.angularVelocity));
         Assert.Equal(("EF", 0.6f, 0f), (Rest(180), drag.SpringLength, luggage.angularVelocity));
 
         var blocker = Trigger<LuggageBlocker>(t => t.Block = new GameObject("Block").AddComponent<BoxCollider2D>());

@@ -48,6 +48,7 @@ public class J32_EditorToolTests : LevelPieceTest
         tiles.Size = new Vector2(1, 1);
         tiles.Generate();
         Assert.Equal("-1,1 1,1 -1,-1 1,-1", Where("ThinCorner"));
+        Assert.Equal("0,0", Where("Center"));
     }
 
     [Fact]

@@ -20,6 +20,13 @@ public class J3_SettingsStorageTests : EngineTest
         Restart();
         Assert.Equal(4, Storage.Instance.Settings.CurrentLevel);
         Assert.Equal(2, Storage.Instance.Settings.MusicVolume);
+
+        Restart();
+        GameObject scene = GameScene.Node("Scene");
+        GameScene.Node("SoundSystem", scene).AddComponent<AudioSource>().gameObject.AddComponent<SoundSystem>();
+        GameScene.Node("Storage", scene).AddComponent<Storage>().Settings = new Settings();
+        scene.SetActive(true); // SoundSystem.Awake reads Storage.Instance before the scene's Storage wakes
+        Assert.Equal(4, Storage.Instance.Settings.CurrentLevel);
     }
 
     [Fact]

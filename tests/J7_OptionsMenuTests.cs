@@ -119,5 +119,13 @@ public class J7_OptionsMenuTests : EngineTest
         Assert.Equal("IntroCinematics", Host.LevelLoaded);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(AudioListener.pause);
+
+        FaderBehaviour fader = MenuScene.Fader();
+        Host.Run(3);
+        fader.PausedMode = true;
+        bool faded = false;
+        fader.FadeOut(1, () => faded = true);
+        Host.Frame();
+        Assert.False(faded);
     }
 }

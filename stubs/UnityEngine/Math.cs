@@ -209,6 +209,15 @@ namespace UnityEngine
         public static float Lerp(float from, float to, float t) => from + (to - from) * Clamp01(t);
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
+        // The shortest turn from current to target, in degrees from -180 to 180.
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (target - current) % 360f;
+            if (delta > 180f) delta -= 360f;
+            else if (delta < -180f) delta += 360f;
+            return delta;
+        }
+
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 
