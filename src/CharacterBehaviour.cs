@@ -26,7 +26,7 @@ public class CharacterBehaviour : MonoBehaviour
     public GameObject Hair;
     private bool isHoldingBox = false;
     private SpringJoint2D boxJoint;
-    private float orignalBoxMass = 1.0f;
+    private float originalBoxMass = 1.0f;
     public bool IsHoldingBox { get { return isHoldingBox; } }
     public bool IsFacingRight { get { return isFacingRight; } }
 
@@ -579,14 +579,14 @@ public class CharacterBehaviour : MonoBehaviour
         this.stateMachine.GotoState(this.desiredStunt);
     }
 
-    void SendFloatToAnimator(string id, float parameteValue)
+    void SendFloatToAnimator(string id, float parameterValue)
     {
-        this.animator.SetFloat(id, parameteValue);
+        this.animator.SetFloat(id, parameterValue);
     }
 
-    void SendBoolToAnimator(string id, bool parameteValue)
+    void SendBoolToAnimator(string id, bool parameterValue)
     {
-        this.animator.SetBool(id, parameteValue);
+        this.animator.SetBool(id, parameterValue);
     }
 
     void OnStuntFinished(Vector3 finalPosition, Vector2 parentVelocity, float destinationTerrainAngle) {
@@ -868,20 +868,20 @@ public class CharacterBehaviour : MonoBehaviour
             this.boxJoint.connectedAnchor = draggableBehaviour.AnchorPoint;
             this.boxJoint.distance = draggableBehaviour.SpringLength;
             this.boxJoint.connectedBody = this.hipSensor.Info.Value.rigidbody;
-            this.orignalBoxMass = this.boxJoint.connectedBody.mass;
+            this.originalBoxMass = this.boxJoint.connectedBody.mass;
             this.boxJoint.connectedBody.mass = draggableBehaviour.MassWhileDragging;
             this.boxJoint.enabled = true;
         } else if(!this.isHoldingBox && this.boxJoint.enabled) {
             Trace.Log(TracingOptions.Character, "Letting go of the box!");
 
             this.boxJoint.enabled = false;
-            this.boxJoint.connectedBody.mass = this.orignalBoxMass;
+            this.boxJoint.connectedBody.mass = this.originalBoxMass;
             this.boxJoint.connectedBody = null;
         }
     }
 
     public void OverrideOriginalBoxMass(float m) {
-        this.orignalBoxMass = m;
+        this.originalBoxMass = m;
     }
 
     void TurnOffColliders() {

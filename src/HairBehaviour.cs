@@ -9,7 +9,7 @@ public class HairBehaviour : MonoBehaviour
 
     private float previousInput;
 
-    float currentDumpingSpeed;
+    float currentDampingSpeed;
 
     void Awake()
     {
@@ -30,12 +30,12 @@ public class HairBehaviour : MonoBehaviour
 
         if (absoluteInput >= previousInput)
         {
-            currentRotation.z = Mathf.SmoothDamp(currentRotation.z, (absoluteInput) * -35, ref currentDumpingSpeed, 0.5f);
+            currentRotation.z = Mathf.SmoothDamp(currentRotation.z, (absoluteInput) * -35, ref currentDampingSpeed, 0.5f);
             previousInput = absoluteInput;
         }
         else
         {
-            currentRotation.z = Mathf.SmoothDamp(currentRotation.z, 0, ref currentDumpingSpeed, 1);
+            currentRotation.z = Mathf.SmoothDamp(currentRotation.z, 0, ref currentDampingSpeed, 1);
             previousInput = absoluteInput;
         }
         myTransform.localRotation = Quaternion.Euler(currentRotation);

@@ -11,8 +11,8 @@ public class OrdealFadeInSprites : MonoBehaviour
     private void Update() {
         if (fading && currentColor.a < 0.99f) {
             currentColor.a = Mathf.SmoothStep(currentColor.a, 1, Time.deltaTime * 4.5f);
-            foreach(SpriteRenderer spriteRendeder in AllSprites) {
-                spriteRendeder.color = currentColor;
+            foreach(SpriteRenderer spriteRenderer in AllSprites) {
+                spriteRenderer.color = currentColor;
             }
         }
     }

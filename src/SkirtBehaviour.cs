@@ -6,7 +6,7 @@ public class SkirtBehaviour : MonoBehaviour {
 
     Vector3 currentRotation;
 
-    float currentDumpingSpeed;
+    float currentDampingSpeed;
 
     void Awake() {
         myTransform = transform;
@@ -21,7 +21,7 @@ public class SkirtBehaviour : MonoBehaviour {
     void Update() {
         Vector2 input = InputController.GetJoystickInput();
 
-        currentRotation.z = Mathf.SmoothDamp(currentRotation.z, Mathf.Abs(input.x) * -15, ref currentDumpingSpeed, 1);
+        currentRotation.z = Mathf.SmoothDamp(currentRotation.z, Mathf.Abs(input.x) * -15, ref currentDampingSpeed, 1);
         myTransform.localRotation = Quaternion.Euler(currentRotation);
     }
 }

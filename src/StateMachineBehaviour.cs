@@ -95,9 +95,9 @@ public class StateMachineBehaviour : MonoBehaviour
      ****************************************************************************************************/
     public PlayerState GetCurrentState()
     {
-        AnimatorStateInfo   animatoStateInfo    = animator.GetCurrentAnimatorStateInfo(0);
-        PlayerState         playerState         = ConvertStateInfoToPlayerState(animatoStateInfo);
-        NormalizedTime                          = animatoStateInfo.normalizedTime;
+        AnimatorStateInfo   animatorStateInfo   = animator.GetCurrentAnimatorStateInfo(0);
+        PlayerState         playerState         = ConvertStateInfoToPlayerState(animatorStateInfo);
+        NormalizedTime                          = animatorStateInfo.normalizedTime;
 
         if (animator.IsInTransition(0) == true)
         {
