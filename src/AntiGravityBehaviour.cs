@@ -10,9 +10,9 @@ public class AntiGravityBehaviour : MonoBehaviour
     {
         if (objectInRange.CompareTag("Box") || objectInRange.CompareTag("Projectile"))
         {
-            Rigidbody2D rigidbody2D = objectInRange.rigidbody2D;
-            rigidbody2D.velocity = Vector2.zero;
-            rigidbody2D.mass = 1.0f;
+            Rigidbody2D body = objectInRange.rigidbody2D;
+            body.velocity = Vector2.zero;
+            body.mass = 1.0f;
             if (DynamicMass)
                 StartCoroutine(AddDynamicMass(objectInRange.gameObject));
         }

@@ -54,46 +54,46 @@ where T : Component, ICachedTransform
 
 		var enumerator = breadcrumbs.GetEnumerator();
 
-		T backgroundBreadcrumb1 = null;
-		T backgroundBreadcrumb2 = null;
+		T previousBreadcrumb = null;
+		T currentBreadcrumb = null;
 
 		// Tracks the previous and current marker and stops at the first marker right of x. If none
 		// is, the loop ends on the last pair.
 		while (enumerator.MoveNext())
 		{
-			backgroundBreadcrumb1 = backgroundBreadcrumb2;
-			backgroundBreadcrumb2 = enumerator.Current;
+			previousBreadcrumb = currentBreadcrumb;
+			currentBreadcrumb = enumerator.Current;
 
-			if (backgroundBreadcrumb2.CachedTransform.position.x > x)
+			if (currentBreadcrumb.CachedTransform.position.x > x)
 			{
 				break;
 			}
 		}
 
 		// x is left of every marker, so the first marker's height is used.
-		if (backgroundBreadcrumb1 == null)
+		if (previousBreadcrumb == null)
 		{
-			return backgroundBreadcrumb2.CachedTransform.position.y;
+			return currentBreadcrumb.CachedTransform.position.y;
 		}
 
-		if (backgroundBreadcrumb1.CachedTransform.position.x > x && backgroundBreadcrumb2.CachedTransform.position.x > x)
+		if (previousBreadcrumb.CachedTransform.position.x > x && currentBreadcrumb.CachedTransform.position.x > x)
 		{
-			return backgroundBreadcrumb1.CachedTransform.position.y;
+			return previousBreadcrumb.CachedTransform.position.y;
 		}
 
-		if (backgroundBreadcrumb1.CachedTransform.position.x < x && backgroundBreadcrumb2.CachedTransform.position.x < x)
+		if (previousBreadcrumb.CachedTransform.position.x < x && currentBreadcrumb.CachedTransform.position.x < x)
 		{
-			return backgroundBreadcrumb2.CachedTransform.position.y;
+			return currentBreadcrumb.CachedTransform.position.y;
 		}
 		else
 		{
-			var newX = x - backgroundBreadcrumb1.CachedTransform.position.x;
-			var denominatorX = backgroundBreadcrumb2.CachedTransform.position.x - backgroundBreadcrumb1.CachedTransform.position.x;
+			var newX = x - previousBreadcrumb.CachedTransform.position.x;
+			var denominatorX = currentBreadcrumb.CachedTransform.position.x - previousBreadcrumb.CachedTransform.position.x;
 			var ratio = newX / denominatorX;
 
 			// Example: markers at x 4 and 8 with heights 3 and 7, and x 6, give ratio 0.5 and
 			// height 5.
-			return backgroundBreadcrumb1.CachedTransform.position.y + ratio * (backgroundBreadcrumb2.CachedTransform.position.y - backgroundBreadcrumb1.CachedTransform.position.y);
+			return previousBreadcrumb.CachedTransform.position.y + ratio * (currentBreadcrumb.CachedTransform.position.y - previousBreadcrumb.CachedTransform.position.y);
 		}
 	}
 

@@ -232,11 +232,11 @@ public class CinematicsSceneBehaviour : MonoBehaviour
     {
         if (menuController != null)
         {
-            foreach (MainMenuButtonBehaviour MenuButton in menuController.Buttons)
+            foreach (MainMenuButtonBehaviour menuButton in menuController.Buttons)
             {
-                if (MenuButton.Button != buttonId)
+                if (menuButton.Button != buttonId)
                 {
-                    MenuButton.Unselect();
+                    menuButton.Unselect();
                 }
             }
 

@@ -25,15 +25,15 @@ public class ExplosiveZoneBehaviour : MonoBehaviour
 		{
 			Trace.Log(TracingOptions.Puzzle, "Boom!");
 
-			Vector2 position = ExplosiveBox.position;
-			position.y -= 3f;
+			Vector2 explosionOrigin = ExplosiveBox.position;
+			explosionOrigin.y -= 3f;
 
 			ExplosiveBox.rigidbody2D.velocity = Vector2.up * ExplosiveImpulse;
 
 			// The speed grows with distance from that point: at impulse 2, a box 2 units to its
 			// right gets an x speed of 4.
-			BoxA.rigidbody2D.velocity = ((Vector2)BoxA.position - position) * ExplosiveImpulse;
-			BoxB.rigidbody2D.velocity = ((Vector2)BoxB.position - position) * ExplosiveImpulse;
+			BoxA.rigidbody2D.velocity = ((Vector2)BoxA.position - explosionOrigin) * ExplosiveImpulse;
+			BoxB.rigidbody2D.velocity = ((Vector2)BoxB.position - explosionOrigin) * ExplosiveImpulse;
 
 			ExplosionEffect.transform.position = ExplosiveBox.position + ExplosionEffectOffset;
 			ExplosionEffect.Emit(10);
@@ -41,7 +41,7 @@ public class ExplosiveZoneBehaviour : MonoBehaviour
 			LevelManager.Instance.SoundSystem.PlayFromCustomSource(Source, SfxExplosion);
 
 		
-			LevelManager.Instance.HitCharacterWithExplosion(position, ExplosiveImpulse);
+			LevelManager.Instance.HitCharacterWithExplosion(explosionOrigin, ExplosiveImpulse);
 
 			// Disable collider
 			collider2D.enabled = false;

@@ -59,17 +59,17 @@ public class HotSurfaceBehaviour : MonoBehaviour
 	
 	void OnTriggerEnter2D(Collider2D objectInRange)
 	{
-		var source = objectInRange.gameObject;
+		var collidedObject = objectInRange.gameObject;
 			
-		if(source.CompareTag("Player"))
+		if(collidedObject.CompareTag("Player"))
 		{
-			source.GetComponent<MortalBehaviour>().Kill();
+			collidedObject.GetComponent<MortalBehaviour>().Kill();
 			return;
 		}
 		
-		if(source.CompareTag("StuntDouble"))
+		if(collidedObject.CompareTag("StuntDouble"))
 		{
-			source.GetComponent<MortalBehaviour>().KillStuntDouble(null);
+			collidedObject.GetComponent<MortalBehaviour>().KillStuntDouble(null);
 			return;
 		}
 	}	

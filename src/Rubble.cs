@@ -28,13 +28,13 @@ public class Rubble : MonoBehaviour
 
             // Every piece is activated and stacked at the same offset point; which ones actually
             // fall is decided later by the release coroutine.
-            foreach (Transform component in Rubbles)
+            foreach (Transform rubble in Rubbles)
             {
                 // Activate it.
-                component.gameObject.SetActive(true);
+                rubble.gameObject.SetActive(true);
 
                 // Offset it slightly.
-                component.position = myTransform.position + ledgeOffset;
+                rubble.position = myTransform.position + ledgeOffset;
             }
 
             StartCoroutine(WaitAndReleaseRubbles());

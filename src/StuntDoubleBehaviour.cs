@@ -79,9 +79,9 @@ public class StuntDoubleBehaviour : MonoBehaviour
                 currentState == PlayerState.ClimbingSmallLedge)
         {
             AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
-            float newY = (stateInfo.normalizedTime - previousNormalizedTime) * rootMotionCorrection;
+            float deltaY = (stateInfo.normalizedTime - previousNormalizedTime) * rootMotionCorrection;
             previousNormalizedTime = stateInfo.normalizedTime;
-            myTransform.position += new Vector3(0.0f, newY, 0.0f);
+            myTransform.position += new Vector3(0.0f, deltaY, 0.0f);
         }
         else if (canProceedWithStunt == true)
         {

@@ -15,7 +15,7 @@ public class Temp : MonoBehaviour
 #endregion
 	
 #region Private Fields	
-	float timeUntilUpdate = 0;
+	float timeSinceUpdate = 0;
 	float numberOfSamples = 0;
 	float v1;
 	float v2;
@@ -29,12 +29,12 @@ public class Temp : MonoBehaviour
 			this.v2 += Ob2.velocity.x;
 			numberOfSamples++;
 			
-			this.timeUntilUpdate += Time.fixedDeltaTime;
-			if (this.timeUntilUpdate > UpdateInterval)
+			this.timeSinceUpdate += Time.fixedDeltaTime;
+			if (this.timeSinceUpdate > UpdateInterval)
 			{
 				// The timer resets to zero rather than subtracting the interval, so any overshoot
 				// is dropped and each window runs slightly longer than UpdateInterval.
-				timeUntilUpdate = 0;
+				timeSinceUpdate = 0;
 				this.guiText.text = string.Format ("V1: {0}\nV2: {1}\nD: {2}", this.v1 / this.numberOfSamples, this.v2/ this.numberOfSamples, this.Ob2.position.x - this.Ob1.position.x);
 				this.numberOfSamples = 0;
 				this.v1 = 0;

@@ -12,8 +12,8 @@ public class TriggerBounceRock : MonoBehaviour
             rBody.velocity = new Vector2(0, 0);
 
             // Add a motor to roll from left to right
-            var pBody = objectInRange.gameObject.AddComponent<RollingMotorBehaviour>();
-            pBody.Torque = -1.5f;
+            var motor = objectInRange.gameObject.AddComponent<RollingMotorBehaviour>();
+            motor.Torque = -1.5f;
         }
     }
 }

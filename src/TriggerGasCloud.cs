@@ -13,13 +13,13 @@ public class TriggerGasCloud : MonoBehaviour
     {
         if (objectInRange.gameObject.CompareTag("Player"))
         {
-            var script = LevelManager.Instance.StartGasCloud();
+            var gasCloud = LevelManager.Instance.StartGasCloud();
 
             // Custom speed
-            script.Speed = this.Speed;
+            gasCloud.Speed = this.Speed;
 
             // For cutscenes, maybe
-            script.EnforceMaxDistance = this.EnforceMaxDistance;
+            gasCloud.EnforceMaxDistance = this.EnforceMaxDistance;
             this.collider2D.enabled = false;
         }
     }
