@@ -48,8 +48,7 @@ where T : Component, ICachedTransform
 
 		if (breadcrumbs.Count == 1)
 		{
-			var breadcrumb = breadcrumbs[0];
-			return breadcrumb.CachedTransform.position.y;
+			return breadcrumbs[0].CachedTransform.position.y;
 		}
 
 		var enumerator = breadcrumbs.GetEnumerator();

@@ -48,8 +48,7 @@ public class CustomParticleSystemBehaviour : MonoBehaviour
         else
         {
             particleInstance = (GameObject)Instantiate(ParticlePrefab, myTransform.position, Quaternion.identity);
-            CustomParticleBehaviour particleBehaviour = particleInstance.GetComponent<CustomParticleBehaviour>();
-            particleBehaviour.OnParticleCollision = OnParticleCollisionCallback;
+            particleInstance.GetComponent<CustomParticleBehaviour>().OnParticleCollision = OnParticleCollisionCallback;
             particleInstance.transform.parent = myTransform;
         }
     }

@@ -32,8 +32,7 @@ public class DummyCharacterController : MonoBehaviour
 		}
 		
 		joystickInput = InputController.GetJoystickInput ();
-		bool jumpInput = InputController.HasJumpButtonBeenPressed ();
-		if (jumpInput)
+		if (InputController.HasJumpButtonBeenPressed ())
 		{
 			// The press is latched so it survives frames with no FixedUpdate; it is cleared when
 			// consumed.

@@ -14,7 +14,7 @@ public class HUDFPS : MonoBehaviour
 	
 	void Start ()
 	{
-		if( !(bool)this.guiText) {
+		if( !this.guiText) {
 			this.enabled = false;
 			return;
 		}
@@ -32,8 +32,7 @@ public class HUDFPS : MonoBehaviour
 		
 		if(this.timeleft <= 0.0) {
 			float fps = this.accum / this.frames;
-			string format = System.String.Format ("{0:F2} FPS", fps);
-			this.guiText.text = format;
+			this.guiText.text = System.String.Format ("{0:F2} FPS", fps);
 			
 			if(fps < 10f)
 				this.guiText.material.color = Color.red;

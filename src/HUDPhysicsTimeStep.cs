@@ -6,8 +6,7 @@
  	// Update is called once per frame
  	void Update ()
  	{
- 		string timeString = string.Format("{0:F2} FixedDeltaTime, {1:F2} DeltaTime", Time.fixedDeltaTime, (1000.0F * Time.deltaTime));
- 		guiText.text = timeString; 
+ 		guiText.text = string.Format("{0:F2} FixedDeltaTime, {1:F2} DeltaTime", Time.fixedDeltaTime, (1000.0F * Time.deltaTime));
   
  	}
  

@@ -80,11 +80,8 @@ public class InputController : MonoBehaviour
 			
 			isHoldButtonDown = Input.GetButton("Hold");
 						
-			float horizontal = Input.GetAxis("Horizontal");
-			joystickInput.x = horizontal;
-			
-			float vertical = Input.GetAxis("Vertical");
-			joystickInput.y = vertical;
+			joystickInput.x = Input.GetAxis("Horizontal");
+			joystickInput.y = Input.GetAxis("Vertical");
 		}
 		else 
 		{

@@ -17,8 +17,7 @@ public class JointTrigger : MonoBehaviour
 		{
 			TargetGameObject.rigidbody2D.isKinematic = false;
 			
-			JointAngleLimits2D limits;
-			limits = new JointAngleLimits2D();
+			JointAngleLimits2D limits = new JointAngleLimits2D();
 			limits.max = MaxAngle;
 			limits.min = MinAngle;
 			TargetJoint.limits = limits;

@@ -24,8 +24,7 @@ public class KeepRollingFixedSpeedBehaviour : MonoBehaviour
 	
 	private void OnCollisionEnter2D(Collision2D objectInRange)
 	{
-		var source = objectInRange.gameObject;		
-		if(source.CompareTag("Umbrella"))
+		if(objectInRange.gameObject.CompareTag("Umbrella"))
 		{
 			myRigidbody.isKinematic = false;
 			return;

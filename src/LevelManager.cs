@@ -62,7 +62,7 @@ public class LevelManager : MonoBehaviour {
 
 	public bool IsCharacterMoving {
 		get {
-			return (!(this.characterBehaviour.CurrentSpeed.x == 0));
+			return this.characterBehaviour.CurrentSpeed.x != 0;
 		}
 	}
 
@@ -410,7 +410,6 @@ public class LevelManager : MonoBehaviour {
 	}
 
 	public GasCloudBehaviour StartGasCloud() {
-		GasCloudBehaviour behaviour = null;
 		if (this.gasCloudObject == null) {
 			Vector3 position = this.character.transform.position;
 			position.x -= 21;
@@ -419,8 +418,7 @@ public class LevelManager : MonoBehaviour {
 			this.gasCloudObject = (GameObject)Instantiate(GasCloudPrefab, position, Quaternion.identity);
 		}
 		
-		behaviour = gasCloudObject.GetComponent<GasCloudBehaviour>();
-		return behaviour;
+		return gasCloudObject.GetComponent<GasCloudBehaviour>();
 	}
 
 	public void StopGasCloud() {

@@ -125,8 +125,7 @@ public class MotorcycleBehaviour : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		bool jump = InputController.HasJumpButtonBeenPressed();
-		if (jump && footSensor.IsColliding)
+		if (InputController.HasJumpButtonBeenPressed() && footSensor.IsColliding)
 			jumpInputReceived = true;
 
 		joystickInput = InputController.GetJoystickInput();
@@ -173,8 +172,7 @@ public class MotorcycleBehaviour : MonoBehaviour
 		}
 
 		// death condition for this level
-		float lowerSuspensionPointForTire = myTransform.up.y;
-		if (lowerSuspensionPointForTire < 0.25f)
+		if (myTransform.up.y < 0.25f)
 			LevelManager.Instance.KillMotorcycle();
 	}
 

@@ -43,8 +43,7 @@ public class ParticleSystemBehaviour : MonoBehaviour
 
             if (objectInRange.gameObject.CompareTag("Player"))
             {
-                MortalBehaviour mortalBehaviour = objectInRange.gameObject.GetComponent<MortalBehaviour>();
-                mortalBehaviour.Kill();
+                objectInRange.gameObject.GetComponent<MortalBehaviour>().Kill();
 
                 if (objectInRange.contacts.Length > 0)
                 {
@@ -74,8 +73,7 @@ public class ParticleSystemBehaviour : MonoBehaviour
         else
         {
             particleInstance = (GameObject)Instantiate(ParticlePrefab, transform.position, Quaternion.identity);
-            ParticleBehaviour particleBehaviour = particleInstance.GetComponent<ParticleBehaviour>();
-            particleBehaviour.OnParticleCollision = OnParticleCollisionCallback;
+            particleInstance.GetComponent<ParticleBehaviour>().OnParticleCollision = OnParticleCollisionCallback;
             particleInstance.transform.parent = transform;
         }
     }

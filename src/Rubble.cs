@@ -17,8 +17,7 @@ public class Rubble : MonoBehaviour
     public void Play(Vector3 contactPosition)
     {
         // Only generate rubbles  sometimes
-        bool generateRubble = Random.Range(0, 10) == 7;
-        if (generateRubble)
+        if (Random.Range(0, 10) == 7)
         {
             // Move ourselves to where the collision occured.
             myTransform.position = contactPosition;

@@ -16,10 +16,6 @@ public class Sensor : MonoBehaviour
     public bool IsDetectingFallout { get; private set; }
     public bool DebugIsColliding;
 
-    public Sensor()
-    {
-    }
-
     public bool IsColliding
     {
         get { return CurrentDistance.HasValue && CurrentDistance.Value <= 0; }

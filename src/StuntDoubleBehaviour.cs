@@ -223,7 +223,7 @@ public class StuntDoubleBehaviour : MonoBehaviour
         if (targetPoint != Vector2.zero)
         {
             Vector2 rayOrigin = targetPoint + RayOriginOffset;
-            RaycastHit2D hitInfo = Physics2D.Raycast(rayOrigin, -Vector2.up, 0.5f, (int)EdgeDetectionLayerMask);
+            RaycastHit2D hitInfo = Physics2D.Raycast(rayOrigin, -Vector2.up, 0.5f, EdgeDetectionLayerMask);
             destinationTerrainAngle = (Vector3.Angle(Vector3.up, hitInfo.normal) % 360.0f) * Mathf.Sign(hitInfo.normal.x) * (isFacingRight == true ? -1 : 1);
             Debug.DrawLine(rayOrigin, hitInfo.point, Color.blue, 7.0f);
 
@@ -241,7 +241,7 @@ public class StuntDoubleBehaviour : MonoBehaviour
 
     private Vector2 GetTargetPoint(Vector2 offset)
     {
-        Vector2 targetPoint = (Vector2)myTransform.position;
+        Vector2 targetPoint = myTransform.position;
         targetPoint.y       += offset.y;
         if (isFacingRight == true)
         {

@@ -26,8 +26,7 @@ public class TouchButtonBehaviour : MonoBehaviour
             for (int i = 0; i < touchCount; i++)
             {
                 var touch = Input.GetTouch(i);
-                var position = touch.position;
-                if (this.TouchArea.Contains(position))
+                if (this.TouchArea.Contains(touch.position))
                 {
                     this.HasButtonBeenPressed |= touch.phase == TouchPhase.Began;
                     this.IsButtonStillPressed = true;

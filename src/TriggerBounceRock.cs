@@ -8,8 +8,7 @@ public class TriggerBounceRock : MonoBehaviour
         {
             // Reset velocity (especially after the first bounce when the prefab
             // already has some initial velocity defined)
-            Rigidbody2D rBody = objectInRange.rigidbody2D;
-            rBody.velocity = new Vector2(0, 0);
+            objectInRange.rigidbody2D.velocity = new Vector2(0, 0);
 
             // Add a motor to roll from left to right
             var motor = objectInRange.gameObject.AddComponent<RollingMotorBehaviour>();

@@ -8,8 +8,7 @@ public class TriggerEndUmbrellaRide : MonoBehaviour
 {
     void OnTriggerEnter2D(Collider2D objectInRange)
     {
-        GameObject go = objectInRange.gameObject;
-        if (go.CompareTag("StuntDouble"))
+        if (objectInRange.gameObject.CompareTag("StuntDouble"))
         {
             LevelManager.Instance.EndUmbrellaRide();
         }

@@ -9,8 +9,7 @@ public class TriggerPlayMusic : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D objectInRange)
     {
-        GameObject go = objectInRange.gameObject;
-        if (go.CompareTag("Player"))
+        if (objectInRange.gameObject.CompareTag("Player"))
         {
             LevelManager.Instance.SoundSystem.PlayMusic(this.Music);
         }

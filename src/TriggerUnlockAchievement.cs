@@ -10,8 +10,7 @@ public class TriggerUnlockAchievement : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D objectInRange)
     {
-        GameObject go = objectInRange.gameObject;
-        if (go.CompareTag(this.Tag))
+        if (objectInRange.gameObject.CompareTag(this.Tag))
         {
             Steamworks.Instance.UnlockAchievement(AchievementId);
         }
