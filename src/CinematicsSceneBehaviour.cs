@@ -73,8 +73,7 @@ public class CinematicsSceneBehaviour : MonoBehaviour
 
         Fader.FadeIn(3.0f);
 	
-        int shouldPlayIntro = Storage.Instance.Settings.PlayIntro;
-        if (shouldPlayIntro == 1) PlayIntro();
+        if (Storage.Instance.Settings.PlayIntro == Constants.PlayIntroYes) PlayIntro();
     }
 
     void Update()
@@ -155,7 +154,7 @@ public class CinematicsSceneBehaviour : MonoBehaviour
 
     private void OnIntroFinished()
     {
-        Storage.Instance.Settings.PlayIntro = 0;
+        Storage.Instance.Settings.PlayIntro = Constants.PlayIntroNo;
         Storage.Instance.Save();
 
         Application.LoadLevel("Main");

@@ -22,7 +22,7 @@ public class RopeLinkCollider : MonoBehaviour
                 characterRoot.GetComponent<CharacterBehaviour>().GrabRope(parentRopeLink);
             }
         } else if (objectInRange.CompareTag("Box")
-            && myParentTransform.childCount > 3
+            && myParentTransform.childCount > RopeLink.DefaultNumberOfLinks
             && objectInRange.rigidbody2D != null) {
             Trace.Log(TracingOptions.Misc, "Interacting with a box: {0}", objectInRange.gameObject.name);
 

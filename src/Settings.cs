@@ -5,15 +5,15 @@ using System.Runtime.Serialization;
 public class Settings 
 {
 	public int Version;
-	public int CurrentLevel = 0;
-	public int MaxLevelReached = 0;
+	public int CurrentLevel = Constants.CurrentLevelDefault;
+	public int MaxLevelReached = Constants.MaxLevelReachedDefault;
 	public int CharacterId;
     [OptionalField]
     public int CurrentSubLevel = 0;
     [OptionalField]
     public int IsPlayingDemo = 0;
-    public int PlayIntro = 1;
-	public int SoundVolume = 9;
-	public int MusicVolume = 5;
-	public int AmbientVolume = 5;
+    public int PlayIntro = Constants.PlayIntroYes;
+	public int SoundVolume = Constants.SoundVolumeDefault;
+	public int MusicVolume = Constants.MusicVolumeDefault;
+	public int AmbientVolume = Constants.AmbientVolumeDefault;
 }
